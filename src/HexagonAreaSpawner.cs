@@ -148,7 +148,7 @@ public class HexagonAreaSpawner : MonoBehaviour
 
         for (int i = 0; i < 7; i++)
         {
-            angleDeg = 60 * i; // 60 degrees between corners
+            angleDeg = 30 + 60 * i; // Pointy-topped like HexToWorld, 60 degrees between corners
             float angleRad = Mathf.Deg2Rad * angleDeg;
             corners[i] = center + new Vector3(Mathf.Cos(angleRad), 0, Mathf.Sin(angleRad)) * radius;
         }

@@ -112,7 +112,12 @@ public class Tube6 : MonoBehaviour
         controlPoints2.Clear();
         
         if(!useBezierCurve)
-            return pathPoints.Where(t => t != null).Select(t => t.position).ToList();
+        {
+            // A closed straight path ends with its first point again.
+            var straightPath = pathPoints.Where(t => t != null).Select(t => t.position).ToList();
+            if(closeLoop && straightPath.Count > 1) straightPath.Add(straightPath[0]);
+            return straightPath;
+        }
         
         return GenerateBezierPath();
     }
@@ -129,12 +134,12 @@ public class Tube6 : MonoBehaviour
 
         for(int i = 0; i < segments; i++)
         {
-            // Neighbour indices wrap modulo the count. An open path's first segment therefore
-            // borrows the last point as p0, and its last segment borrows the first point as p3.
-            Vector3 p0 = points[(i - 1 + points.Count) % points.Count];
+            // Neighbour indices wrap modulo the count on a closed loop. An open path's ends take
+            // p0 = p1 and p3 = p2.
+            Vector3 p0 = !closeLoop && i == 0 ? points[i] : points[(i - 1 + points.Count) % points.Count];
             Vector3 p1 = points[i];
             Vector3 p2 = points[(i + 1) % points.Count];
-            Vector3 p3 = points[(i + 2) % points.Count];
+            Vector3 p3 = !closeLoop && i == segments - 1 ? p2 : points[(i + 2) % points.Count];
 
             // Catmull-Rom style handles: each inner handle follows the chord between the
             // neighbours, scaled by tension. At tension 0 both handles sit on the endpoints, so
@@ -145,19 +150,14 @@ public class Tube6 : MonoBehaviour
             controlPoints1.Add(controlPoint1);
             controlPoints2.Add(controlPoint2);
 
-            // The range s runs from 0 to bezierSubdivisions inclusive, so each segment emits
-            // bezierSubdivisions + 1 samples. A segment's end sample repeats the next segment's
-            // start, which gives zero-length steps in the path.
-            for(int s = 0; s <= bezierSubdivisions; s++)
+            // The range s runs from 0 to bezierSubdivisions inclusive. A segment after the first
+            // starts at its second sample, since its first one is the previous segment's end.
+            for(int s = i == 0 ? 0 : 1; s <= bezierSubdivisions; s++)
             {
                 float t = s / (float)bezierSubdivisions;
                 bezierPath.Add(CalculateBezierPoint(t, p1, controlPoint1, controlPoint2, p2));
             }
         }
-
-        // Appends the final point once more after the last segment's closing sample, which already
-        // equals it.
-        if(!closeLoop) bezierPath.Add(points.Last());
 
         return bezierPath;
     }
@@ -199,7 +199,8 @@ public class Tube6 : MonoBehaviour
                 (CalculatePathDistance(path, row) / pathLength) * textureTiling :
                 (row / (float)(pathCount - 1)) * textureTiling;
 
-            for(int col = 0; col < radialSegments; col++)
+            // Each ring has one more vertex, at the first one's place with u = 1, for the seam.
+            for(int col = 0; col <= radialSegments; col++)
             {
                 float angle = 2 * Mathf.PI * col / radialSegments;
                 Vector3 localPos = new Vector3(
@@ -216,16 +217,15 @@ public class Tube6 : MonoBehaviour
 
             if(row > 0)
             {
-                int segments = radialSegments;
+                int segments = radialSegments + 1;
                 for(int col = 0; col < radialSegments; col++)
                 {
-                    // Vertices are laid out row-major with radialSegments vertices per ring. The
-                    // modulo on col + 1 stitches the last column to the first, closing the ring
-                    // without a seam vertex, so the UV u never reaches 1.
+                    // Vertices are laid out row-major with radialSegments + 1 vertices per ring;
+                    // the last column joins the seam vertex.
                     int a = (row - 1) * segments + col;
                     int b = row * segments + col;
-                    int c = (row - 1) * segments + ((col + 1) % radialSegments);
-                    int d = row * segments + ((col + 1) % radialSegments);
+                    int c = (row - 1) * segments + col + 1;
+                    int d = row * segments + col + 1;
 
                     triangles.Add(a);
                     triangles.Add(b);
@@ -252,8 +252,11 @@ public class Tube6 : MonoBehaviour
     {
         if(path.Count < 2) return Quaternion.identity;
         
-        // The end rings face along their single adjacent segment. Even when closeLoop is set, the
-        // path is never joined back to its start here.
+        // The end rings face along their single adjacent segment; on a closed path both face
+        // across the seam.
+        if(closeLoop && (index == 0 || index == path.Count - 1))
+            return Quaternion.LookRotation(path[1] - path[path.Count - 2]);
+
         if(index == 0)
             return Quaternion.LookRotation(path[1] - path[0]);
             
@@ -373,20 +376,18 @@ public class Tube6 : MonoBehaviour
         if(!showControlPoints || !useBezierCurve || pathPoints.Count < 2) return;
         
         Gizmos.color = Color.yellow;
-        // Gizmos pair handle i with pathPoints[i]. Handles were computed from the non-null points
-        // only, so a null entry shifts this pairing.
-        for(int i = 0; i < controlPoints1.Count && i < pathPoints.Count; i++)
+        // Handles were computed from the non-null points, so they pair with those.
+        var points = pathPoints.Where(t => t != null).ToList();
+        for(int i = 0; i < controlPoints1.Count && i < points.Count; i++)
         {
-            if(pathPoints[i] == null) continue;
             Gizmos.DrawSphere(controlPoints1[i], 0.1f);
-            Gizmos.DrawLine(pathPoints[i].position, controlPoints1[i]);
+            Gizmos.DrawLine(points[i].position, controlPoints1[i]);
         }
 
-        for(int i = 0; i < controlPoints2.Count && i + 1 < pathPoints.Count; i++)
+        for(int i = 0; i < controlPoints2.Count && i + 1 < points.Count; i++)
         {
-            if(pathPoints[i + 1] == null) continue;
             Gizmos.DrawSphere(controlPoints2[i], 0.1f);
-            Gizmos.DrawLine(pathPoints[i + 1].position, controlPoints2[i]);
+            Gizmos.DrawLine(points[i + 1].position, controlPoints2[i]);
         }
     }
 }

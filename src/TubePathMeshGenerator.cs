@@ -43,7 +43,7 @@ public class TubePathMeshGenerator : MonoBehaviour
         List<Vector2> uvs = new List<Vector2>();
         List<int> triangles = new List<int>();
 
-        int totalSegments = pathPoints.Count;
+        int totalSegments = pathPoints.Count - 1;
 
         for (int i = 0; i < pathPoints.Count; i++)
         {
@@ -59,7 +59,7 @@ public class TubePathMeshGenerator : MonoBehaviour
                 rot = Quaternion.LookRotation(pathPoints[i + 1].position - pathPoints[i].position);
             }
 
-            for (int j = 0; j < radialSegments; j++)
+            for (int j = 0; j <= radialSegments; j++) // One more vertex closes the ring at u = 1
             {
                 float angle = 2 * Mathf.PI * j / radialSegments;
                 Vector3 circleOffset = new Vector3(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius, 0);
@@ -70,7 +70,7 @@ public class TubePathMeshGenerator : MonoBehaviour
             }
         }
 
-        int stride = radialSegments;
+        int stride = radialSegments + 1;
 
         for (int segment = 0; segment < pathPoints.Count - 1; segment++)
         {
@@ -78,7 +78,7 @@ public class TubePathMeshGenerator : MonoBehaviour
             {
                 int current = segment * stride + j;
                 int next = (segment + 1) * stride + j;
-                int jNext = (j + 1) % radialSegments;
+                int jNext = j + 1;
 
                 int currentNextJ = segment * stride + jNext;
                 int nextNextJ = (segment + 1) * stride + jNext;
