@@ -62,7 +62,6 @@ namespace UnityEngine
             clock += deltaTime;
             Time.deltaTime = deltaTime;
             Time.time = Time.fixedTime = (float)clock;
-            Screen.Clear();
             Gizmos.Clear();
 
             Each(b =>
