@@ -85,6 +85,7 @@ public class SmartPlayerCameraFollow : MonoBehaviour
             Vector3 direction = (desiredPosition - player.position).normalized;
             desiredPosition = player.position + direction * maxDistance;
         }
+        HandleCollision(); // A wall still comes first, so the limits never push the camera through it
 
         // Smoothly move the camera to the desired position
         smoothedPosition = Vector3.Lerp(transform.position, desiredPosition, smoothSpeed);

@@ -17,6 +17,7 @@ public class TermsOfServiceWindow : MonoBehaviour
         if (PlayerPrefs.HasKey(lastAcceptedDateKey))
         {
             DateTime lastAcceptedDate = DateTime.Parse(PlayerPrefs.GetString(lastAcceptedDateKey));
+            showTOSWindow = false;
         }
     }
 
@@ -65,6 +66,7 @@ public class TermsOfServiceWindow : MonoBehaviour
 
     private void AcceptTerms()
     {
+        if (!hasReadTerms) return;
         PlayerPrefs.SetString(lastAcceptedDateKey, DateTime.Now.ToString());
         PlayerPrefs.Save();
         showTOSWindow = false;

@@ -40,6 +40,9 @@ public class Tube6 : MonoBehaviour
     private MeshFilter meshFilter;
     private MeshCollider meshCollider;
     private MeshRenderer meshRenderer;
+    private Mesh tubeMesh;
+    private Mesh colliderMesh;
+    private Material defaultMaterial;
     private List<Vector3> controlPoints1 = new List<Vector3>();
     private List<Vector3> controlPoints2 = new List<Vector3>();
 
@@ -176,7 +179,9 @@ public class Tube6 : MonoBehaviour
     }
     private Mesh CreateTubeMesh(List<Vector3> path)
     {
-        var mesh = new Mesh { name = "TubeMesh" };
+        if(tubeMesh == null) tubeMesh = new Mesh { name = "TubeMesh" };
+        var mesh = tubeMesh;
+        mesh.Clear();
         var vertices = new List<Vector3>();
         var uvs = new List<Vector2>();
         var triangles = new List<int>();
@@ -304,9 +309,10 @@ public class Tube6 : MonoBehaviour
         meshFilter.sharedMesh = mesh;
         if(meshCollider != null)
         {
-            // The collider gets its own copy holding only positions and triangles. A new mesh is
-            // created on every rebuild.
-            Mesh colliderMesh = new Mesh();
+            // The collider gets its own copy holding only positions and triangles, made once and
+            // refilled on every rebuild.
+            if(colliderMesh == null) colliderMesh = new Mesh();
+            colliderMesh.Clear();
             colliderMesh.vertices = mesh.vertices;
             colliderMesh.triangles = mesh.triangles;
             meshCollider.sharedMesh = colliderMesh;
@@ -365,8 +371,10 @@ public class Tube6 : MonoBehaviour
             return;
         }
         
-        // Creates a new material each time the component is enabled and no custom material is set.
-        Material mat = new Material(Shader.Find("Standard"));
+        // Creates the default material once, the first time the component is enabled with no custom
+        // material, and reuses it after.
+        if(defaultMaterial == null) defaultMaterial = new Material(Shader.Find("Standard"));
+        Material mat = defaultMaterial;
         mat.color = defaultColor;
         meshRenderer.sharedMaterial = mat;
     }

@@ -17,6 +17,7 @@ public class TubePathMeshGenerator : MonoBehaviour
     public bool regenerateOnUpdate = true;
 
     private MeshFilter meshFilter;
+    private Mesh mesh;
 
     void OnEnable()
     {
@@ -38,6 +39,8 @@ public class TubePathMeshGenerator : MonoBehaviour
             Debug.LogWarning("Add at least 2 points to generate a tube.");
             return;
         }
+
+        if (pathPoints.Exists(point => point == null)) return;
 
         List<Vector3> vertices = new List<Vector3>();
         List<Vector2> uvs = new List<Vector2>();
@@ -85,16 +88,17 @@ public class TubePathMeshGenerator : MonoBehaviour
 
                 // Create two triangles for this quad
                 triangles.Add(current);
-                triangles.Add(next);
                 triangles.Add(nextNextJ);
+                triangles.Add(next);
 
                 triangles.Add(current);
-                triangles.Add(nextNextJ);
                 triangles.Add(currentNextJ);
+                triangles.Add(nextNextJ);
             }
         }
 
-        Mesh mesh = new Mesh();
+        if (mesh == null) mesh = new Mesh();
+        mesh.Clear();
         mesh.name = "TubeMesh";
         mesh.SetVertices(vertices);
         mesh.SetUVs(0, uvs);

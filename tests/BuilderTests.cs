@@ -102,7 +102,7 @@ public class BuilderTests
     }
 
     [Fact]
-    public void TubeDecorationsStandAtEachPointAndAreReplacedOnRebuild()
+    public void ARebuildReplacesTheTubesDecorationsAndRefillsItsOwnMeshes()
     {
         var tube = Tube(false, false, Vector3.zero, new Vector3(0, 0, 2), new Vector3(0, 0, 4));
         tube.centerPrefab = new GameObject("center");
@@ -110,14 +110,38 @@ public class BuilderTests
         Engine.Frame(0.02f);
         var first = Children(tube);
         Assert.Equal(6, first.Count);
+        var mesh = tube.GetComponent<MeshFilter>().sharedMesh;
+        var collider = tube.GetComponent<MeshCollider>().sharedMesh;
         Engine.Frame(0.02f);
         var second = Children(tube);
         Assert.All(first, old => Assert.True(old == null));
+        Assert.Same(mesh, tube.GetComponent<MeshFilter>().sharedMesh);
+        Assert.Same(collider, tube.GetComponent<MeshCollider>().sharedMesh);
         foreach (var point in tube.pathPoints)
         {
             Assert.Contains(second, c => c.name == "center(Clone)" && Vector3.Distance(c.transform.position, point.position) < 1e-4f);
             Assert.Contains(second, c => c.name == "floor(Clone)" && Vector3.Distance(c.transform.position, point.position + Vector3.down * 0.5f) < 1e-4f);
         }
+    }
+
+    [Fact]
+    public void ThePathTubeFacesOutwardAndRefillsItsOwnMesh()
+    {
+        var go = new GameObject("path");
+        go.SetActive(false);
+        var generator = go.AddComponent<TubePathMeshGenerator>();
+        generator.pathPoints = new[] { Vector3.zero, new Vector3(0, 0, 2) }.Select(p => new GameObject("point") { transform = { position = p } }.transform).ToList();
+        go.SetActive(true);
+        var mesh = generator.GetComponent<MeshFilter>().sharedMesh;
+        var v = mesh.vertices;
+        for (int i = 0; i < mesh.triangles.Length; i += 3)
+        {
+            Vector3 a = v[mesh.triangles[i]], u = v[mesh.triangles[i + 1]] - a, w = v[mesh.triangles[i + 2]] - a;
+            // Unity's normal is Cross(u, w); the path runs along z, so outward is away from the z axis.
+            Assert.True((u.y * w.z - u.z * w.y) * a.x + (u.z * w.x - u.x * w.z) * a.y > 0);
+        }
+        Engine.Frame(0.02f);
+        Assert.Same(mesh, generator.GetComponent<MeshFilter>().sharedMesh);
     }
 
     [Fact]

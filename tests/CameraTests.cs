@@ -53,7 +53,6 @@ public class CameraTests
             triangles = new[] { 0, 1, 2, 0, 2, 3 },
         };
         follow.offset = new Vector3(0, 0, -10);
-        follow.minDistance = 1;
         follow.smoothSpeed = 1;
         Engine.Frame(0.02f);
         Scene.Near(new Vector3(0, 0, -3.5f), follow.transform.position);

@@ -64,9 +64,13 @@ public class WindowTests
     }
 
     [Fact]
-    public void AcceptingTheTermsStoresTheDateAndHidesTheWindow()
+    public void AcceptingTheTermsNeedsTheTickThenStoresTheDateAndHidesTheWindowForLaterStarts()
     {
         new GameObject("terms").AddComponent<TermsOfServiceWindow>();
+        Engine.Press(KeyCode.A);
+        Frame();
+        Assert.Contains("window: Terms of Service", Engine.Screen);
+        Assert.False(File.Exists(Engine.PrefsPath));
         Engine.Press(KeyCode.Space);
         Frame();
         Assert.Contains("toggle: [x] I agree to the terms of services", Engine.Screen);
@@ -74,6 +78,11 @@ public class WindowTests
         Frame();
         Assert.Empty(Engine.Screen);
         Assert.StartsWith("LastAcceptedDate=", File.ReadAllText(Engine.PrefsPath));
+
+        Engine.Reset();
+        new GameObject("terms").AddComponent<TermsOfServiceWindow>();
+        Frame();
+        Assert.Empty(Engine.Screen);
     }
 
     [Fact]

@@ -156,6 +156,7 @@ namespace UnityEngine
         public Vector2[] uv { get; private set; } = new Vector2[0];
         public int vertexCount => vertices.Length;
 
+        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
         public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
         public void SetUVs(int channel, List<Vector2> uvs) => uv = uvs.ToArray();
         public void SetTriangles(List<int> inTriangles, int submesh) => triangles = inTriangles.ToArray();
