@@ -222,15 +222,15 @@ public class Tube6 : MonoBehaviour
 
             if(row > 0)
             {
-                int segments = radialSegments + 1;
+                int stride = radialSegments + 1;
                 for(int col = 0; col < radialSegments; col++)
                 {
                     // Vertices are laid out row-major with radialSegments + 1 vertices per ring;
                     // the last column joins the seam vertex.
-                    int a = (row - 1) * segments + col;
-                    int b = row * segments + col;
-                    int c = (row - 1) * segments + col + 1;
-                    int d = row * segments + col + 1;
+                    int a = (row - 1) * stride + col;
+                    int b = row * stride + col;
+                    int c = (row - 1) * stride + col + 1;
+                    int d = row * stride + col + 1;
 
                     triangles.Add(a);
                     triangles.Add(b);
