@@ -180,8 +180,7 @@ public class Tube6 : MonoBehaviour
     private Mesh CreateTubeMesh(List<Vector3> path)
     {
         if(tubeMesh == null) tubeMesh = new Mesh { name = "TubeMesh" };
-        var mesh = tubeMesh;
-        mesh.Clear();
+        tubeMesh.Clear();
         var vertices = new List<Vector3>();
         var uvs = new List<Vector2>();
         var triangles = new List<int>();
@@ -243,14 +242,14 @@ public class Tube6 : MonoBehaviour
             }
         }
 
-        mesh.SetVertices(vertices);
-        mesh.SetUVs(0, uvs);
-        mesh.SetTriangles(triangles, 0);
-        mesh.RecalculateNormals();
-        mesh.RecalculateBounds();
-        mesh.RecalculateTangents();
+        tubeMesh.SetVertices(vertices);
+        tubeMesh.SetUVs(0, uvs);
+        tubeMesh.SetTriangles(triangles, 0);
+        tubeMesh.RecalculateNormals();
+        tubeMesh.RecalculateBounds();
+        tubeMesh.RecalculateTangents();
         
-        return mesh;
+        return tubeMesh;
     }
 
     private Quaternion GetPathRotation(int index, List<Vector3> path)
@@ -374,9 +373,8 @@ public class Tube6 : MonoBehaviour
         // Creates the default material once, the first time the component is enabled with no custom
         // material, and reuses it after.
         if(defaultMaterial == null) defaultMaterial = new Material(Shader.Find("Standard"));
-        Material mat = defaultMaterial;
-        mat.color = defaultColor;
-        meshRenderer.sharedMaterial = mat;
+        defaultMaterial.color = defaultColor;
+        meshRenderer.sharedMaterial = defaultMaterial;
     }
 
     void OnDrawGizmos()
