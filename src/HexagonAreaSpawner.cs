@@ -143,12 +143,11 @@ public class HexagonAreaSpawner : MonoBehaviour
     /// </summary>
     void DrawHexGizmo(Vector3 center)
     {
-        float angleDeg = 0f;
         Vector3[] corners = new Vector3[7]; // Use 7 points to close the loop
 
         for (int i = 0; i < 7; i++)
         {
-            angleDeg = 30 + 60 * i; // Pointy-topped like HexToWorld, 60 degrees between corners
+            float angleDeg = 30 + 60 * i; // Pointy-topped like HexToWorld, 60 degrees between corners
             float angleRad = Mathf.Deg2Rad * angleDeg;
             corners[i] = center + new Vector3(Mathf.Cos(angleRad), 0, Mathf.Sin(angleRad)) * radius;
         }
