@@ -13,7 +13,7 @@ public class HexagonAreaSpawner : MonoBehaviour
 {
     [Header("Hexagon Settings")]
     public float radius = 5f; // Radius of the hexagon
-    public int hexagonCount = 3; // Number of rings of hexagons to spawn (1 = single hexagon, 2 = first ring, etc.)
+    public int hexagonCount = 3; // Number of rings of hexagons around the centre one (0 = single hexagon, 1 = first ring, etc.)
     public bool randomRotation = true; // Whether to apply a random rotation to spawned prefabs
     public bool rotateY = true; // Enable random Y-axis rotation
     public bool rotateX; // Enable random X-axis rotation
